@@ -1,0 +1,43 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace EyesAndEars.UWP.Tests
+{
+    public sealed class ReadingsServer : IDisposable
+    {
+        private readonly string _dataFile = Path.GetTempFileName();
+        private readonly Process _process;
+
+        public ReadingsServer()
+        {
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
+            foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "ReadingsApi.dll"), "--data", _dataFile, "--urls", "http://127.0.0.1:0" })
+                start.ArgumentList.Add(arg);
+            var listening = new TaskCompletionSource<string>();
+            _process = Process.Start(start);
+            _process.OutputDataReceived += (sender, line) =>
+            {
+                if (line.Data != null && line.Data.Contains("Now listening on: "))
+                    listening.TrySetResult(line.Data.Substring(line.Data.IndexOf("http")));
+            };
+            _process.BeginOutputReadLine();
+            Url = listening.Task.WaitAsync(TimeSpan.FromSeconds(60)).Result;
+        }
+
+        public string Url { get; }
+
+        public void Serve(object[] readings, object[] status)
+        {
+            File.WriteAllText(_dataFile, JsonSerializer.Serialize(new { readings, status }));
+        }
+
+        public void Dispose()
+        {
+            _process.Kill();
+            File.Delete(_dataFile);
+        }
+    }
+}
