@@ -18,10 +18,7 @@ namespace Windows.Media.SpeechSynthesis
     {
         public async Task<SpeechSynthesisStream> SynthesizeTextToStreamAsync(string text)
         {
-            var start = new ProcessStartInfo("espeak-ng") { RedirectStandardOutput = true };
-            start.ArgumentList.Add("--stdout");
-            start.ArgumentList.Add(text);
-            using (Process espeak = Process.Start(start))
+            using (Process espeak = Process.Start(new ProcessStartInfo("espeak-ng", new[] { "--stdout", text }) { RedirectStandardOutput = true }))
             {
                 var wav = new MemoryStream();
                 await espeak.StandardOutput.BaseStream.CopyToAsync(wav);

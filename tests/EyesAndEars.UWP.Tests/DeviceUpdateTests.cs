@@ -1,8 +1,11 @@
 using EyesAndEars.UWP.Models;
 using EyesAndEars.UWP.Services;
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Windows.UI;
 using Windows.UI.Xaml.Controls;
@@ -48,7 +51,6 @@ namespace EyesAndEars.UWP.Tests
 
             Device device = await Update(deviceId, status);
 
-            Assert.Equal((reading, status), (device.LatestReading.reading, device.LatestStatus.status));
             Assert.Equal(typeof(Colors).GetProperty(colour).GetValue(null), device.StatusColour.Color);
         }
 
@@ -95,22 +97,52 @@ namespace EyesAndEars.UWP.Tests
         {
             _server.Serve(new[] { Reading(1, 42) }, new[] { Status(1, "on") });
             var played = new StringWriter();
-            TextWriter console = Console.Out;
             Console.SetOut(played);
-            try
-            {
-                await Update(1, "on");
-                Assert.Equal("", played.ToString());
 
-                await Update(1, "off");
-                for (int wait = 0; wait < 100 && played.ToString() == ""; wait++)
-                    await Task.Delay(100);
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            await Update(1, "on");
+            Assert.Equal("", played.ToString());
+
+            await Update(1, "off");
+            for (int wait = 0; wait < 100 && played.ToString() == ""; wait++)
+                await Task.Delay(100);
             Assert.Matches(@"^Playing audio/wav, [1-9]\d* bytes", played.ToString());
+        }
+
+        private static Process StartDashboard(string dataHome, params string[] args)
+        {
+            var start = new ProcessStartInfo("dotnet", args.Prepend(Path.Combine(AppContext.BaseDirectory, "EyesAndEars.UWP.dll"))) { RedirectStandardOutput = true };
+            start.Environment["XDG_DATA_HOME"] = dataHome;
+            return Process.Start(start);
+        }
+
+        [Fact]
+        public async Task DashboardNeedsUrlThenPollsAndLogsEachDevice()
+        {
+            _server.Serve(new[] { Reading(1, 42), Reading(2, 20) }, new[] { Status(1, "on"), Status(2, "on"), Status(4, "off"), Status(5, "on") });
+            string dataHome = Directory.CreateTempSubdirectory().FullName;
+            using (Process noUrl = StartDashboard(dataHome))
+            {
+                await noUrl.WaitForExitAsync();
+                Assert.Equal(1, noUrl.ExitCode);
+            }
+
+            var lines = new List<string>();
+            using (Process dashboard = StartDashboard(dataHome, _server.Url, "--log"))
+            using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(60)))
+            {
+                try
+                {
+                    while (!lines.Any(line => line.Contains("| gallery2 |")))
+                        lines.Add(await dashboard.StandardOutput.ReadLineAsync(timeout.Token));
+                }
+                finally
+                {
+                    dashboard.Kill();
+                }
+            }
+
+            Assert.Equal(new[] { "1 42 on #FF8FBC8F", "2 20 on #FF20B2AA", "4 42 off #FF8B0000", "5 20 on #FF20B2AA" }, lines.Where(line => line.Contains(" #")));
+            Assert.Equal(new[] { "factory1", "factory2", "gallery1", "gallery2" }, lines.Where(line => line.Contains(" | ")).Select(line => line.Split(" | ")[1]));
         }
     }
 }

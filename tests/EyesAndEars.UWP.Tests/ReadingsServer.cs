@@ -13,11 +13,9 @@ namespace EyesAndEars.UWP.Tests
 
         public ReadingsServer()
         {
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true };
-            foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "ReadingsApi.dll"), "--data", _dataFile, "--urls", "http://127.0.0.1:0" })
-                start.ArgumentList.Add(arg);
+            string[] args = { Path.Combine(AppContext.BaseDirectory, "ReadingsApi.dll"), "--data", _dataFile, "--urls", "http://127.0.0.1:0" };
             var listening = new TaskCompletionSource<string>();
-            _process = Process.Start(start);
+            _process = Process.Start(new ProcessStartInfo("dotnet", args) { RedirectStandardOutput = true });
             _process.OutputDataReceived += (sender, line) =>
             {
                 if (line.Data != null && line.Data.Contains("Now listening on: "))
