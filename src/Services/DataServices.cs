@@ -66,11 +66,18 @@ namespace EyesAndEars.UWP.Services
 
         private static async void NotifyAnyStatusChanges(string currentStatus, Device dev, MediaElement audioUpdater)
         {
-            if (!currentStatus.Equals(dev.LatestStatus.status, StringComparison.InvariantCulture))
+            try
             {
-                var synthStream = await _synth.SynthesizeTextToStreamAsync(TranslateDeviceIdToDeviceName(dev) + " " + dev.LatestStatus.status);
-                audioUpdater.SetSource(synthStream, synthStream.ContentType);
-                audioUpdater.Play();
+                if (!currentStatus.Equals(dev.LatestStatus.status, StringComparison.InvariantCulture))
+                {
+                    var synthStream = await _synth.SynthesizeTextToStreamAsync(TranslateDeviceIdToDeviceName(dev) + " " + dev.LatestStatus.status);
+                    audioUpdater.SetSource(synthStream, synthStream.ContentType);
+                    audioUpdater.Play();
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.WriteLine(e.Message);
             }
         }
 

@@ -10,7 +10,7 @@ namespace EyesAndEars.UWP.Services
         public static async Task<string> GetJSON(string url)
         {
             _client.DefaultRequestHeaders.Accept.Clear();
-            HttpResponseMessage response = await _client.GetAsync(url);
+            using HttpResponseMessage response = await _client.GetAsync(url);
             _client.DefaultRequestHeaders.Accept.Add
                                          (
                                              new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json")

@@ -108,26 +108,30 @@ namespace EyesAndEars.UWP.Tests
             Assert.Matches(@"^Playing audio/wav, [1-9]\d* bytes", played.ToString());
         }
 
-        private static Process StartDashboard(string dataHome, params string[] args)
+        private static Process StartDashboard(string dataHome, bool speechFails, params string[] args)
         {
             var start = new ProcessStartInfo("dotnet", args.Prepend(Path.Combine(AppContext.BaseDirectory, "EyesAndEars.UWP.dll"))) { RedirectStandardOutput = true };
             start.Environment["XDG_DATA_HOME"] = dataHome;
+            if (speechFails)
+                start.Environment["PATH"] = "";
             return Process.Start(start);
         }
 
-        [Fact]
-        public async Task DashboardNeedsUrlThenPollsAndLogsEachDevice()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task DashboardNeedsUrlThenPollsAndLogsEachDevice(bool speechFails)
         {
             _server.Serve(new[] { Reading(1, 42), Reading(2, 20) }, new[] { Status(1, "on"), Status(2, "on"), Status(4, "off"), Status(5, "on") });
             string dataHome = Directory.CreateTempSubdirectory().FullName;
-            using (Process noUrl = StartDashboard(dataHome))
+            using (Process noUrl = StartDashboard(dataHome, speechFails))
             {
                 await noUrl.WaitForExitAsync();
                 Assert.Equal(1, noUrl.ExitCode);
             }
 
             var lines = new List<string>();
-            using (Process dashboard = StartDashboard(dataHome, _server.Url, "--log"))
+            using (Process dashboard = StartDashboard(dataHome, speechFails, _server.Url, "--log"))
             using (var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(60)))
             {
                 try
