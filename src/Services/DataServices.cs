@@ -32,7 +32,7 @@ namespace EyesAndEars.UWP.Services
             RichTextBlock logs,
             string currentStatus,
             MediaElement audioUpdater,
-            bool _logData
+            bool logData
         )
         {
             try
@@ -50,7 +50,7 @@ namespace EyesAndEars.UWP.Services
 
                 Device dev = new Device(deviceId, reading, status, colour);
 
-                if (_logData)
+                if (logData)
                     LogUpdate(logs, dev);
 
                 NotifyAnyStatusChanges(currentStatus, dev, audioUpdater);
