@@ -37,7 +37,7 @@ namespace EyesAndEars.UWP.Services
         {
             try
             {
-                int id = MapFactoryDeviceToGalleyDevice(deviceId);
+                int id = MapGalleryDeviceToFactoryDevice(deviceId);
                 string readingAPI = $"{url}/api/readings/latest/{id}";
                 string statusAPI = $"{url}/api/status/latest/{deviceId}";
 
@@ -155,7 +155,7 @@ namespace EyesAndEars.UWP.Services
             }
         }
 
-        private static int MapFactoryDeviceToGalleyDevice(int deviceId)
+        private static int MapGalleryDeviceToFactoryDevice(int deviceId)
         {
             int mappedDeviceId = 0;
             if (deviceId > 3)
