@@ -20,8 +20,8 @@ namespace EyesAndEars.UWP.Services
         public static string SetCurrentTime()
         {
             TimeZoneInfo localZone = TimeZoneInfo.Local;
-            TimeZoneInfo convertedTime = TimeZoneInfo.FindSystemTimeZoneById(localZone.Id);
-            DateTime localTime = TimeZoneInfo.ConvertTime(DateTime.Now, TimeZoneInfo.Local, convertedTime);
+            TimeZoneInfo targetZone = TimeZoneInfo.FindSystemTimeZoneById(localZone.Id);
+            DateTime localTime = TimeZoneInfo.ConvertTime(DateTime.Now, TimeZoneInfo.Local, targetZone);
             return localTime.ToShortTimeString();
         }
 
