@@ -28,7 +28,7 @@ namespace EyesAndEars.UWP
             Device[] devices = new[] { 1, 2, 4, 5 }.Select(DataServices.CreateFallBackDevice).ToArray();
             while (true)
             {
-                Console.WriteLine(DataServices.SetCurrentTime());
+                Console.WriteLine(DataServices.GetCurrentTime());
                 int logged = log.Blocks.Count;
                 for (int i = 0; i < devices.Length; i++)
                 {

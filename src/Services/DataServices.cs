@@ -17,7 +17,7 @@ namespace EyesAndEars.UWP.Services
     {
         private static SpeechSynthesizer _synth = new SpeechSynthesizer();
 
-        public static string SetCurrentTime()
+        public static string GetCurrentTime()
         {
             TimeZoneInfo localZone = TimeZoneInfo.Local;
             TimeZoneInfo targetZone = TimeZoneInfo.FindSystemTimeZoneById(localZone.Id);

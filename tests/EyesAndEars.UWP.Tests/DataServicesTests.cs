@@ -22,7 +22,7 @@ namespace EyesAndEars.UWP.Tests
         public void CurrentTimeIsLocalShortTime()
         {
             string before = DateTime.Now.ToShortTimeString();
-            string time = DataServices.SetCurrentTime();
+            string time = DataServices.GetCurrentTime();
             Assert.Contains(time, new[] { before, DateTime.Now.ToShortTimeString() });
         }
     }
