@@ -178,8 +178,7 @@ namespace EyesAndEars.UWP.Services
         {
             try
             {
-                var reading = JsonSerializer.Deserialize<LightReading>(json);
-                return reading;
+                return JsonSerializer.Deserialize<LightReading>(json);
             }
             catch (Exception e)
             {
@@ -192,8 +191,7 @@ namespace EyesAndEars.UWP.Services
         {
             try
             {
-                var status = JsonSerializer.Deserialize<DeviceStatus>(json);
-                return status;
+                return JsonSerializer.Deserialize<DeviceStatus>(json);
             }
             catch (Exception e)
             {
@@ -220,8 +218,7 @@ namespace EyesAndEars.UWP.Services
 
             SolidColorBrush colour = new SolidColorBrush(Colors.DarkOrange);
 
-            Device device = new Device(deviceId, reading, status, colour);
-            return device;
+            return new Device(deviceId, reading, status, colour);
         }
 
         private static LightReading CreateDefaultLightReading()
@@ -266,8 +263,7 @@ namespace EyesAndEars.UWP.Services
             {
                 StorageFolder folder = ApplicationData.Current.LocalFolder;
                 StorageFile file = await folder.GetFileAsync("baseURL.txt");
-                var contents = await FileIO.ReadTextAsync(file);
-                return contents;
+                return await FileIO.ReadTextAsync(file);
             }
             catch (Exception e)
             {

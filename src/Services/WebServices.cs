@@ -15,8 +15,7 @@ namespace EyesAndEars.UWP.Services
                                          (
                                              new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json")
                                          );
-            var result = await _client.GetStringAsync(url);
-            return result;
+            return await _client.GetStringAsync(url);
         }
     }
 }
